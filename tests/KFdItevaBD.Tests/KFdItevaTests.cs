@@ -62,6 +62,10 @@ namespace KFdItevaBD.Tests
             ReiniciarServidor();
             COMException e = Assert.Throws<COMException>(() => servidor.EjecutarSQL(new object[] { "SELECT 1" }, out datos, out error));
             Assert.Equal("Usuario o clave vacios", e.Message);
+
+            host.Close();
+            Assert.Equal(1, servidor.ProgramLogin(new object[] { "ana", "clave" }, out datos, out error));
+            Assert.NotEmpty(error);
         }
 
         [Fact]
