@@ -73,8 +73,7 @@ namespace KFdItevaBD
             g_valueA = valueA;
             g_valueB = valueB;
 
-            IKFdItevaWCF wcfService = new ServiceWrapper<IKFdItevaWCF>(valueA, valueB).Channel;
-            com = wcfService;
+            com = new ServiceWrapper<IKFdItevaWCF>(valueA, valueB).Channel;
         }
         #region Servidor Asp.net con MIDAS
 
@@ -89,18 +88,18 @@ namespace KFdItevaBD
         /// <returns>Rejected updates in OleVariant.</returns>
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
-            object min;
+            object rechazados;
             try
             {
-                min = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                rechazados = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
 
-                if (min == null)
+                if (rechazados == null)
                 {
                     return DBNull.Value;
                 }
                 else
                 {
-                    return min;
+                    return rechazados;
                 }
             }
             catch (FaultException f)
@@ -111,27 +110,27 @@ namespace KFdItevaBD
             {
                 //COMUNICCATION
                 InicializaServer();
-                object max = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (max == null)
+                rechazados = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                if (rechazados == null)
                 {
                     return DBNull.Value;
                 }
                 else
                 {
-                    return max;
+                    return rechazados;
                 }
             }
             catch (TimeoutException)
             {
                 InicializaServer();
-                object max = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (max == null)
+                rechazados = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                if (rechazados == null)
                 {
                     return DBNull.Value;
                 }
                 else
                 {
-                    return max;
+                    return rechazados;
                 }
             }
             catch (Exception e)
@@ -176,10 +175,10 @@ namespace KFdItevaBD
 
             try
             {
-                object min = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref g_params, ref OwnerData);
+                object registros = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref g_params, ref OwnerData);
 
                 Params = "";
-                return min;
+                return registros;
 
             }
             catch (FaultException f)
@@ -190,16 +189,16 @@ namespace KFdItevaBD
             {
                 //COMUNICCATION
                 InicializaServer();
-                object max = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref g_params, ref OwnerData);
+                object registros = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref g_params, ref OwnerData);
                 Params = "";
-                return max;
+                return registros;
             }
             catch (TimeoutException)
             {
                 InicializaServer();
-                object max = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref g_params, ref OwnerData);
+                object registros = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref g_params, ref OwnerData);
                 Params = "";
-                return max;
+                return registros;
             }
             catch (Exception e)
             {
@@ -230,8 +229,7 @@ namespace KFdItevaBD
             try
             {
 
-                object min = com.AS_DataRequest(ProviderName, g_Data);
-                return min;
+                return com.AS_DataRequest(ProviderName, g_Data);
 
             }
             catch (FaultException f)
@@ -242,9 +240,7 @@ namespace KFdItevaBD
             {
                 //COMUNICCATION
                 InicializaServer();
-                object max = com.AS_DataRequest(ProviderName, g_Data);
-
-                return max;
+                return com.AS_DataRequest(ProviderName, g_Data);
             }
             catch (TimeoutException e)
             {
@@ -395,11 +391,10 @@ namespace KFdItevaBD
             try
             {
                 this.g_data_in = p_data_in;
-                object[] g_data_in_bcp = (object[])p_data_in;
-                object[] g_data_out;
-                int min = com.ProgramLogin(g_data_in_bcp, out g_data_out, out p_txtError);
-                p_data_out = g_data_out;
-                return min;
+                object[] g_salida;
+                int resultado = com.ProgramLogin((object[])p_data_in, out g_salida, out p_txtError);
+                p_data_out = g_salida;
+                return resultado;
             }
             catch (FaultException f)
             {
@@ -441,9 +436,9 @@ namespace KFdItevaBD
             try
             {
                 object[] g_salida;
-                int min = com.Generic(g_pDataIN, out g_salida);
+                int resultado = com.Generic(g_pDataIN, out g_salida);
                 pDataOUT = g_salida;
-                return min;
+                return resultado;
             }
             catch (FaultException f)
             {
@@ -514,9 +509,8 @@ namespace KFdItevaBD
         {
             try
             {
-                object[] g_pArrPrograma = (object[])pArrPrograma;
                 object[] g_salida;
-                com.BuscarPathProgramaArreglo( g_pArrPrograma,  pStParams,  pStTipUsua,  pStCodUsua, out g_salida);
+                com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out g_salida);
                 pDataOUT = g_salida;
             }
             catch (FaultException f)
@@ -541,9 +535,7 @@ namespace KFdItevaBD
         {
             try
             {
-                object[] g_pDataIN = (object[])pDataIN;
-                int min = com.GenerarRMT(g_pDataIN);
-                return min;
+                return com.GenerarRMT((object[])pDataIN);
             }
             catch (FaultException f)
             {
@@ -567,8 +559,7 @@ namespace KFdItevaBD
         {
             try
             {
-                object[] g_pDataIN = (object[])pDataIN;
-                com.AsignaEmpresa(g_pDataIN);
+                com.AsignaEmpresa((object[])pDataIN);
             }
             catch (FaultException f)
             {
@@ -592,11 +583,10 @@ namespace KFdItevaBD
         {
             try
             {
-                object[] g_pDataIN = (object[])pDataIN;
                 object[] g_pDataOUT;
-                int min = com.EjecutarSQL(g_pDataIN, out g_pDataOUT, out pStError);
+                int resultado = com.EjecutarSQL((object[])pDataIN, out g_pDataOUT, out pStError);
                 pDataOUT = g_pDataOUT;
-                return min;
+                return resultado;
             }
             catch (FaultException f)
             {
@@ -605,20 +595,18 @@ namespace KFdItevaBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                object[] g_pDataIN = (object[])pDataIN;
                 object[] g_pDataOUT;
-                int min = com.EjecutarSQL(g_pDataIN, out g_pDataOUT, out pStError);
+                int resultado = com.EjecutarSQL((object[])pDataIN, out g_pDataOUT, out pStError);
                 pDataOUT = g_pDataOUT;
-                return min;
+                return resultado;
             }
             catch (TimeoutException)
             {
                 InicializaServer();
-                object[] g_pDataIN = (object[])pDataIN;
                 object[] g_pDataOUT;
-                int min = com.EjecutarSQL(g_pDataIN, out g_pDataOUT, out pStError);
+                int resultado = com.EjecutarSQL((object[])pDataIN, out g_pDataOUT, out pStError);
                 pDataOUT = g_pDataOUT;
-                return min;
+                return resultado;
             }
             catch (Exception e)
             {
