@@ -65,7 +65,7 @@ namespace KFdItevaBD
             }
         }
 
-        /// Headquartered to provide and Enterprises services server
+        /// Connects to the application server that provides the company's services
         /// 
         public void Set_Appserver(string valueA, string valueB)
         {
@@ -384,7 +384,7 @@ namespace KFdItevaBD
 
         #endregion
 
-        #region G
+        #region Servidor Kactus
 
         public int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError)
         {
@@ -616,7 +616,7 @@ namespace KFdItevaBD
 
         #endregion
 
-        #region Work Area
+        #region Eventos del canal
 
         private void OnChannelFaulted(object sender, EventArgs e)
         {
